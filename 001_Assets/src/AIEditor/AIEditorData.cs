@@ -9,7 +9,7 @@ namespace DrateFen.Tools.Editor.AIEditor
         /// <summary>
         /// 起動時のノード
         /// </summary>
-        public AIStateWindow Initialize { get; private set; }
+        public AIStateWindow Initialize { get; set; }
 
         /// <summary>
         /// アクションのリスト
@@ -19,13 +19,14 @@ namespace DrateFen.Tools.Editor.AIEditor
         /// <summary>
         /// ローカルメモリのリスト
         /// </summary>
-        public LocalMemoryData LocalMemory { get; private set; }
+        public LocalMemoryData LocalMemory { get; set; }
 
         public AIEditorData()
         {
             Initialize = new AIStateWindow();
             Initialize.Name = "Initialize";
             Initialize.Title = "Initialize";
+            Initialize.SetMenu(new NodeMenu());
             Actions = new List<Action>();
             LocalMemory = new LocalMemoryData();
         }

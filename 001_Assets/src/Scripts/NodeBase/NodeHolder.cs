@@ -7,7 +7,7 @@ namespace DrateFen.Tools.Editor.NodeBase
     using System.Xml.Serialization;
     using UnityEditor;
 
-    public class NodeHolder : Node
+    public abstract class NodeHolder : Node
     {
         private NodeBaseMenu m_menu;
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using NodeEditorFramework;
-using NodeEditorFramework.Standard;
 
 namespace DrateFen.Tools.Editor.NodeBase
 {

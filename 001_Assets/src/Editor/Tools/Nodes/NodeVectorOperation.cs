@@ -1,5 +1,4 @@
 using UnityEngine;
-using NodeEditorFramework;
 
 namespace DrateFen.Tools.Editor.NodeBase
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEditor;
-using DrateFen.Core;
-using DrateFen.Core.Data;
 using MiniJSON;
 
 namespace DrateFen.Tools.Editor.Master

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using UnityEditor;
 using UnityEngine;
 
-using DrateFen.Script;
-using StageObjectAccessor = DrateFen.Script.StageTable.StageParam.stagesAccessor;
-using StageUserObjectAccessor = DrateFen.Script.CommonTable.StageParam.stages.Accessor.StageUserAccessor;
 
 namespace DrateFen.Tools.Editor.StageEditor
 {

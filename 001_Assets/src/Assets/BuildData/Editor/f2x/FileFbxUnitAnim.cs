@@ -25,6 +25,20 @@ public class FileFbxUnitAnim : CFileOperator
         Max,            // 要素数
     };
 
+    // Run の値
+    public enum RunFlg
+    {
+        Off = 0,
+        On = 1,
+    };
+
+    // Loop の値
+    public enum elem_Loop
+    {
+        Off = 0,
+        On = 1,
+    };
+
     // クラスデータ
     public class sData
     {

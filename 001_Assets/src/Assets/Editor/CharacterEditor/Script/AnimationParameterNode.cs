@@ -2,14 +2,6 @@ using UnityEngine;
 
 namespace DrateFen.Tools.Editor.CharacterEditor
 {
-	public enum AnimationParameterType
-	{
-		Bool,
-		Int,
-		Float,
-		Trigger
-	}
-
 	public class AnimationParameterNode : DrateFen.Tools.Editor.NodeBase.Node
 	{
 		public AnimationParameterType AnimationParameterType{ get; set;}

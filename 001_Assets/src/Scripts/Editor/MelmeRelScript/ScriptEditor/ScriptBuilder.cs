@@ -1,4 +1,3 @@
-using DrateFen.Tools.Editor.NodeEditor;
 using System;
 using System.Collections.Generic;
 using System.IO;

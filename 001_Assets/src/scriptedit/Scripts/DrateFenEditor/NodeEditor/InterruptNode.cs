@@ -5,24 +5,6 @@ using UnityEngine;
 namespace DrateFen.Tools.Editor.NodeBase
 {
     /// <summary>
-    /// 割り込み処理タイプ
-    /// </summary>
-    public enum InterruptType
-    {
-        Run,
-
-        /// <summary>
-        /// 戦闘開始前
-        /// </summary>
-        BeforeBattleStart,
-
-        /// <summary>
-        /// 戦闘開始
-        /// </summary>
-        BattleStart,
-    }
-
-    /// <summary>
     /// 割り込みノード
     /// </summary>
     public class InterruptNode : Node

@@ -1,4 +1,3 @@
-using DrateFen.Tools.Editor.NodeEditor;
 using UnityEditor;
 using UnityEngine;
 

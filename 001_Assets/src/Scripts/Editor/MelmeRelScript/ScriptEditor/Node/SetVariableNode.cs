@@ -1,4 +1,3 @@
-using DrateFen.Tools.Editor.NodeEditor;
 using UnityEngine;
 
 namespace DrateFen.Tools.Editor.NodeBase

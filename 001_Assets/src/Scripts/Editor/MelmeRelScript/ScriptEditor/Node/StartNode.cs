@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEditor;
-using DrateFen.Tools.Editor.NodeEditor;
 
 namespace DrateFen.Tools.Editor.NodeBase
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 
-using MOES;
 using UnityEngine;
 
 // ファイルの読み込み時に情報をセットア
