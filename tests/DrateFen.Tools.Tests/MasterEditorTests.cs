@@ -32,5 +32,55 @@ namespace DrateFen.Tools.Tests
             Assert.Contains("Script=<Unit/spider.mos>", reopened);
             Assert.Contains("Size=<1.5>", reopened);
         }
+    
+        /// <summary>
+        /// 行とカラムを足し、値を入れて保存し、開き直すと同じ値が表示される
+        /// </summary>
+        private static void SavesAndReloads(string master, string[] edits, string[] expected)
+        {
+            string project = Host.NewProject();
+            File.WriteAllText(Path.Combine(project, "Master", "UnitMaster.json"),
+                "{\"UnitMaster\":[{\"unit_id\":1, \"prefab_path\":\"\"},{\"unit_id\":2, \"prefab_path\":\"\"},]}");
+            var lines = new System.Collections.Generic.List<string> { $"menu DrateFen/MasterEditor/{master}", "click 1 1", "click 1 2" };
+            lines.AddRange(edits);
+            lines.Add("click 1 3");
+            string output = Host.Editor(project, lines.ToArray());
+            Assert.DoesNotContain("Exception", output);
+            Assert.True(File.Exists(Path.Combine(project, "Master", master + "Master.json")));
+
+            string reopened = Host.Editor(project, $"menu DrateFen/MasterEditor/{master}");
+            foreach (string text in expected)
+            {
+                Assert.Contains(text, reopened);
+            }
+        }
+
+        [Fact]
+        public void EnemyMasterPicksUnitIdFromUnitMaster()
+        {
+            SavesAndReloads("Enemy", new[] { "set 1 7 Drop", "set 1 10 5", "set 1 11 2", "set 1 12 Spider", "set 1 13 herb" },
+                new[] { "7:<Drop>", "10:<5>  11:<2> {1|2}  12:<Spider>  13:<herb>" });
+        }
+
+        [Fact]
+        public void PlayerMasterSavesAndReloads()
+        {
+            SavesAndReloads("Player", new[] { "set 1 7 Job", "set 1 10 3", "set 1 11 1", "set 1 12 Hero", "set 1 13 knight" },
+                new[] { "7:<Job>", "10:<3>  11:<1> {1|2}  12:<Hero>  13:<knight>" });
+        }
+
+        [Fact]
+        public void EventMasterSavesAndReloads()
+        {
+            SavesAndReloads("Event", new[] { "set 1 6 Param", "set 1 9 4", "set 1 10 Event/open.mos", "set 1 11 door" },
+                new[] { "6:<Param>", "9:<4>  10:<Event/open.mos>  11:<door>" });
+        }
+
+        [Fact]
+        public void BulletMasterSavesAndReloads()
+        {
+            SavesAndReloads("Bullet", new[] { "set 1 8 Power", "set 1 11 9", "set 1 12 2", "set 1 13 30", "set 1 14 2.5", "set 1 15 10" },
+                new[] { "8:<Power>", "11:<9>  12:<2> {1|2}  13:<30>  14:<2.5>  15:<10>" });
+        }
     }
 }
