@@ -148,7 +148,7 @@ namespace UnityEditorHost
             }
         }
 
-        /// <summary>開いているウィンドウすべてに Update と OnGUI を一回ずつ（途中で開いたものも）</summary>
+        /// <summary>開いているウィンドウすべてに Update と操作を渡す OnGUI を一回ずつ（途中で開いたものも）、続けて再描画</summary>
         private void Frame()
         {
             var done = new HashSet<EditorWindow>();
@@ -160,6 +160,11 @@ namespace UnityEditorHost
                 {
                     Guard(() => Gui.Pass(window, new Event()));
                 }
+            }
+            // 操作の後の再描画（表示するのはこの結果）
+            foreach (EditorWindow window in EditorWindow.Windows.ToList())
+            {
+                Guard(() => Gui.Pass(window, new Event()));
             }
         }
 
