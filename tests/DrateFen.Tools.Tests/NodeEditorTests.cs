@@ -70,5 +70,100 @@ namespace DrateFen.Tools.Tests
             Assert.Contains("[initialize]\n\taddi(r(hp), _i(5));\n\texit();\n", script);
             Assert.DoesNotContain("Attack", script);
         }
+            /// <summary>
+        /// Initialize: count = 3、Action0 (5m 未満, 60%): count >= 3 なら Chase、Action1 (12m 未満)
+        /// </summary>
+        private static readonly string[] AIGraph =
+        {
+            "menu DrateFen/AIEditor",
+            "click 1 9",
+            "click 1 9",
+            "set 1 21 5",
+            "set 1 22 60",
+            "set 1 26 12",
+            "click 1 18",
+            "context 2 変数・定数/定数 100 100",
+            "context 2 変数・定数/変数の設定 200 0",
+            "context 2 変数・定数/変数 200 100",
+            "click 2 4",
+            "click 2 16",
+            "click 2 9",
+            "click 2 19",
+            "click 2 25",
+            "click 2 30",
+            "set 2 13 3",
+            "set 2 37 count",
+            "click 1 23",
+            "context 3 変数・定数/比較分岐 100 0",
+            "context 3 変数・定数/変数 100 100",
+            "context 3 変数・定数/定数 100 200",
+            "context 3 システム処理/ステートラベル 200 0",
+            "click 3 4",
+            "click 3 9",
+            "click 3 30",
+            "click 3 12",
+            "click 3 37",
+            "click 3 15",
+            "click 3 18",
+            "click 3 44",
+            "set 3 34 count",
+            "set 3 41 3",
+            "set 3 24 Arg1 >= Arg2",
+            "set 3 51 Chase",
+        };
+
+        [Fact]
+        public void AIEditorOutputsInitializeDistanceAndActionBlocksAndReopens()
+        {
+            string project = Host.NewProject();
+            string mos = Path.Combine(project, "Enemy.mos");
+            string xml = Path.Combine(project, "Master", "Enemy.xml");
+            var lines = new System.Collections.Generic.List<string>(AIGraph) { "click 1 6", mos, "click 1 4", xml };
+            string output = Host.Editor(project, lines.ToArray());
+            Assert.DoesNotContain("Exception", output);
+            string script = File.ReadAllText(mos);
+            Assert.Contains("#define count 8", script);
+            Assert.Contains("[initialize]\n\tbra(__Initialize__Enemy);\n\texit();\n", script);
+            Assert.Contains("[__Initialize__Enemy]\n\tldi(r(count), _i(3));\n\tbra(__Default);\n", script);
+            Assert.Contains("[__Default]\n\twait(100.0f);\n\tbra(__Idle);\n", script);
+            Assert.Contains("\tcmpf(r(__Distance), _f(5.00f));\n\tblt(__Distance5000);\n\tcmpf(r(__Distance), _f(12.00f));\n\tblt(Action1);\n", script);
+            Assert.Contains("[__Distance5000]\n\tcmpblt(r(__RandomValue), _i(60), Action0);\n", script);
+            Assert.Contains("[Action0]\n\tcmpi(r(count), _i(3));\n\tbge(Chase);\n\tbra(__Default);\n", script);
+            Assert.Contains("[Chase]\n", script);
+            Assert.Equal("#include \"CommonAILocalMemoryMap.h\"\n\n", File.ReadAllText(Path.Combine(project, "Enemy_param.h")));
+
+            string again = Path.Combine(project, "Again.mos");
+            Host.Editor(project, "menu DrateFen/AIEditor", "click 1 2", xml, "click 1 6", again);
+            Assert.Equal(script.Replace("Enemy", "Again"), File.ReadAllText(again));
+        }
+
+        [Fact]
+        public void NewAIFileInitializeHasNodeMenu()
+        {
+            string output = Host.Editor(Host.NewProject(), "menu DrateFen/AIEditor", "click 1 1", "click 1 18", "context 2 変数・定数/定数 100 100");
+            Assert.Contains("== 定数 ==", output);
+        }
+
+        [Fact]
+        public void LocalMemoryCommonDataIsSavedAndUsedByTheNextScript()
+        {
+            string project = Host.NewProject();
+            string mos = Path.Combine(project, "Character.mos");
+            Host.Editor(project, "menu DrateFen/CharacterEditor", "click 1 10",
+                "click 2 3", "click 2 3", "click 2 3",
+                "set 2 11 life", "set 2 12 Int", "set 2 16 speed", "set 2 17 Float", "set 2 21 junk",
+                "click 2 23",               // junk を削除
+                "click 2 10",               // life を下へ
+                "click 2 20", "set 2 28 timer", "set 2 29 Int",
+                "click 2 1",                // 共通データを保存
+                "click 1 11", mos);
+            Assert.Equal("#define COMMON_SPEED 0\n#define get_COMMON_SPEED(r) ldf(r, l(COMMON_SPEED))\n#define set_COMMON_SPEED(r) lmemset(COMMON_SPEED, r)\n\n"
+                + "#define COMMON_LIFE 4\n#define get_COMMON_LIFE(r) ldi(r, l(COMMON_LIFE))\n#define set_COMMON_LIFE(r) lmemset(COMMON_LIFE, r)\n\n"
+                + "#define COMMON_LOCAL_MEMORY_OFFSET 8\n",
+                File.ReadAllText(Path.Combine(project, "Master", "CommonCharacterLocalMemoryMap.h")));
+            Assert.Contains("<Name>speed</Name>", File.ReadAllText(Path.Combine(project, "Master", "CommonCharacterLocalMemoryMap.xml")));
+            Assert.Contains("#define CHARACTER_TIMER ( COMMON_LOCAL_MEMORY_OFFSET + 0 )", File.ReadAllText(Path.Combine(project, "Character_param.h")));
+            Assert.Contains("#define speed 3\n#define life 4\n#define timer 5\n", File.ReadAllText(mos));
+        }
     }
 }
