@@ -70,7 +70,8 @@ namespace DrateFen.Tools.Tests
             Assert.Contains("[initialize]\n\taddi(r(hp), _i(5));\n\texit();\n", script);
             Assert.DoesNotContain("Attack", script);
         }
-            /// <summary>
+
+        /// <summary>
         /// Initialize: count = 3、Action0 (5m 未満, 60%): count >= 3 なら Chase、Action1 (12m 未満)
         /// </summary>
         private static readonly string[] AIGraph =
