@@ -22,9 +22,9 @@ namespace DrateFen.Tools.Tests
         }
 
         /// <summary>エディタホストにコマンドを一行ずつ渡し、出力を返す</summary>
-        internal static string Editor(string project, params string[] lines) => Run("UnityEditorHost.dll", project, lines);
+        internal static string Editor(string project, params string[] lines) => Run("UnityEditorHost.dll", project, lines).Output;
 
-        internal static string Run(string dll, string arguments, params string[] lines)
+        internal static (string Output, int ExitCode) Run(string dll, string arguments, params string[] lines)
         {
             var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, dll)}\" {arguments}")
             {
@@ -37,7 +37,7 @@ namespace DrateFen.Tools.Tests
             process.StandardInput.Close();
             string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
             process.WaitForExit();
-            return output;
+            return (output, process.ExitCode);
         }
     }
 }
