@@ -66,12 +66,23 @@ namespace UnityEditor
             }
             destroyed = true;
             Windows.Remove(this);
+            s_focused = s_focused == this ? null : s_focused;
             Messages.Send(this, "OnDisable");
         }
 
+        private static EditorWindow s_focused;
+
         public void Focus()
         {
-            Messages.Send(this, "OnFocus");
+            if (s_focused != this)
+            {
+                if (s_focused != null)
+                {
+                    Messages.Send(s_focused, "OnLostFocus");
+                }
+                s_focused = this;
+                Messages.Send(this, "OnFocus");
+            }
         }
 
         public void Repaint()

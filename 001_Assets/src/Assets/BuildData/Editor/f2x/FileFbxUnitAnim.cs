@@ -28,14 +28,12 @@ public class FileFbxUnitAnim : CFileOperator
     // Run の値
     public enum RunFlg
     {
-        Off = 0,
         On = 1,
     };
 
     // Loop の値
     public enum elem_Loop
     {
-        Off = 0,
         On = 1,
     };
 
