@@ -80,8 +80,6 @@ namespace UnityEditor
             }
         }
 
-        public static T LoadAssetAtPath<T>(string path) where T : Object => LoadAssetAtPath(path, typeof(T)) as T;
-
         public static Object LoadAssetAtPath(string path, Type type)
         {
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
@@ -335,8 +333,6 @@ namespace UnityEditor
 
     public class AssetImporter : Object
     {
-        public string assetPath { get; internal set; }
-
         /// <summary>存在する .fbx には ModelImporter を返す</summary>
         public static AssetImporter GetAtPath(string path)
         {
@@ -345,7 +341,7 @@ namespace UnityEditor
             {
                 return null;
             }
-            var importer = new ModelImporter { assetPath = path };
+            var importer = new ModelImporter();
             ModelImporter.Pending[path] = importer;
             return importer;
         }
@@ -400,7 +396,7 @@ namespace UnityEditor
 
 namespace UnityEditor.Animations
 {
-    public class AnimatorController : RuntimeAnimatorController
+    public class AnimatorController : Object
     {
         internal readonly List<AnimatorControllerLayer> layerList = new List<AnimatorControllerLayer>();
 

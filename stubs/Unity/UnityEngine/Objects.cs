@@ -57,14 +57,9 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
     }
 
-    public class Behaviour : Component
-    {
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
     }
 
@@ -116,16 +111,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
 
-        public static GameObject Find(string name)
-        {
-            if (name.Contains('/'))
-            {
-                return Scene.FirstOrDefault(go => go.Path() == name.TrimStart('/'));
-            }
-            return Scene.FirstOrDefault(go => go.name == name);
-        }
-
-        internal string Path() => transform.parent == null ? name : transform.parent.gameObject.Path() + "/" + name;
+        public static GameObject Find(string name) => Scene.FirstOrDefault(go => go.name == name);
 
         /// <summary>一辺1の立方体メッシュを持つ GameObject</summary>
         public static GameObject CreatePrimitive(PrimitiveType type)
@@ -250,11 +236,7 @@ namespace UnityEngine
         internal readonly List<(string path, Type type, string propertyName, AnimationCurve curve)> curves = new();
     }
 
-    public class Animator : Behaviour
-    {
-    }
-
-    public class RuntimeAnimatorController : Object
+    public class Animator : Component
     {
     }
 
