@@ -256,7 +256,7 @@ namespace UnityEditorHost
         private Component Component(GameObject go, string typeName)
         {
             Type type = ComponentType(typeName);
-            return (Component)typeof(GameObject).GetMethod("GetComponent").MakeGenericMethod(type).Invoke(go, null)
+            return FindComponents(go).FirstOrDefault(type.IsInstanceOfType)
                 ?? throw new ArgumentException($"{go.name} has no {typeName}");
         }
 
