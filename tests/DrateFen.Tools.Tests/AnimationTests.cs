@@ -50,11 +50,12 @@ namespace DrateFen.Tools.Tests
             File.WriteAllText(Path.Combine(project, "Assets", "Anim", "Walk.fbx"), "");
             Directory.CreateDirectory(Path.Combine(root, "Editor", "ImportFbx"));
             File.WriteAllText(Path.Combine(root, "Editor", "ImportFbx", "fbx_import_anim.txt"),
-                "0\t1\tAssets/Anim/Walk\tAssets/Unit/Clip/walk\t0\t45\t1\n"
+                "No\tRun\tImportFile\tMakeFile\n"                                    // 列数が合わず読み飛ばす行
+                + "0\t1\tAssets/Anim/Walk\tAssets/Unit/Clip/walk\t0\t45\t1\n"
                 + "1\t0\tAssets/Anim/Walk\tAssets/Unit/Clip/skip\t0\t10\t0\n");
             Directory.CreateDirectory(Path.Combine(project, "Project", "Tools", "MakeUnitData"));
             File.WriteAllText(Path.Combine(project, "Project", "Tools", "MakeUnitData", "fbx_import_unit_animlist.txt"),
-                "0\t1\tAssets/Unit/Animator/Unit\t1\tAssets/Unit/Clip/walk\twalk\n");
+                "No\tRun\tController\n0\t1\tAssets/Unit/Animator/Unit\t1\tAssets/Unit/Clip/walk\twalk\n");
 
             string current = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(project);

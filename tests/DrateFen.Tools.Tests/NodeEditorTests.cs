@@ -33,8 +33,10 @@ namespace DrateFen.Tools.Tests
             string xml = Path.Combine(project, "Master", "Character.xml");
             var lines = new System.Collections.Generic.List<string>(CharacterGraph)
             {
-                "click 1 53", mos,              // スクリプトを出力
-                "click 1 51", xml,              // 保存
+                "context 1 共通処理/ユニットバフ効果設定 400 200",
+                "set 1 62 true",                // 有効
+                "click 1 68", mos,              // スクリプトを出力
+                "click 1 66", xml,              // 保存
             };
             string output = Host.Editor(project, lines.ToArray());
             Assert.DoesNotContain("Exception", output);
@@ -48,8 +50,9 @@ namespace DrateFen.Tools.Tests
             Assert.Equal("#include \"CommonCharacterLocalMemoryMap.h\"\n\n", File.ReadAllText(Path.Combine(project, "Character_param.h")));
 
             string again = Path.Combine(project, "Again.mos");
-            string reopened = Host.Editor(project, "menu DrateFen/CharacterEditor", "click 1 7", xml, "click 1 53", again);
+            string reopened = Host.Editor(project, "menu DrateFen/CharacterEditor", "click 1 7", xml, "click 1 68", again);
             Assert.Contains("== Attack ==", reopened);
+            Assert.Contains("62:有効=<true>", reopened);
             Assert.Equal(script.Replace("Character_param.h", "Again_param.h"), File.ReadAllText(again));
         }
 
@@ -119,7 +122,11 @@ namespace DrateFen.Tools.Tests
             string project = Host.NewProject();
             string mos = Path.Combine(project, "Enemy.mos");
             string xml = Path.Combine(project, "Master", "Enemy.xml");
-            var lines = new System.Collections.Generic.List<string>(AIGraph) { "click 1 6", mos, "click 1 4", xml };
+            var lines = new System.Collections.Generic.List<string>(AIGraph)
+            {
+                "context 2 共通処理/ユニットバフ効果設定 400 200", "set 2 52 true",
+                "click 1 6", mos, "click 1 4", xml,
+            };
             string output = Host.Editor(project, lines.ToArray());
             Assert.DoesNotContain("Exception", output);
             string script = File.ReadAllText(mos);
@@ -134,7 +141,8 @@ namespace DrateFen.Tools.Tests
             Assert.Equal("#include \"CommonAILocalMemoryMap.h\"\n\n", File.ReadAllText(Path.Combine(project, "Enemy_param.h")));
 
             string again = Path.Combine(project, "Again.mos");
-            Host.Editor(project, "menu DrateFen/AIEditor", "click 1 2", xml, "click 1 6", again);
+            string reopened = Host.Editor(project, "menu DrateFen/AIEditor", "click 1 2", xml, "click 1 18", "click 1 6", again);
+            Assert.Contains("52:有効=<true>", reopened);
             Assert.Equal(script.Replace("Enemy", "Again"), File.ReadAllText(again));
         }
 
@@ -155,7 +163,7 @@ namespace DrateFen.Tools.Tests
                 "set 2 11 life", "set 2 12 Int", "set 2 16 speed", "set 2 17 Float", "set 2 21 junk",
                 "click 2 23",               // junk を削除
                 "click 2 10",               // life を下へ
-                "click 2 20", "set 2 28 timer", "set 2 29 Int",
+                "click 2 20", "set 2 28 timer", "set 2 29 Short",
                 "click 2 1",                // 共通データを保存
                 "click 1 11", mos);
             Assert.Equal("#define COMMON_SPEED 0\n#define get_COMMON_SPEED(r) ldf(r, l(COMMON_SPEED))\n#define set_COMMON_SPEED(r) lmemset(COMMON_SPEED, r)\n\n"
@@ -163,7 +171,8 @@ namespace DrateFen.Tools.Tests
                 + "#define COMMON_LOCAL_MEMORY_OFFSET 8\n",
                 File.ReadAllText(Path.Combine(project, "Master", "CommonCharacterLocalMemoryMap.h")));
             Assert.Contains("<Name>speed</Name>", File.ReadAllText(Path.Combine(project, "Master", "CommonCharacterLocalMemoryMap.xml")));
-            Assert.Contains("#define CHARACTER_TIMER ( COMMON_LOCAL_MEMORY_OFFSET + 0 )", File.ReadAllText(Path.Combine(project, "Character_param.h")));
+            Assert.Contains("#define CHARACTER_TIMER ( COMMON_LOCAL_MEMORY_OFFSET + 0 )\n#define get_CHARACTER_TIMER(r) lds(r, l(CHARACTER_TIMER))",
+                File.ReadAllText(Path.Combine(project, "Character_param.h")));
             Assert.Contains("#define speed 3\n#define life 4\n#define timer 5\n", File.ReadAllText(mos));
         }
     }

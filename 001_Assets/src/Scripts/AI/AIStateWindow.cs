@@ -38,6 +38,7 @@ namespace DrateFen.Tools.Editor.AIEditor
         [XmlArrayItem(typeof(CharacterEditorBase.GetRandNode))]
         [XmlArrayItem(typeof(CharacterEditorBase.UnitCreateNode))]
         [XmlArrayItem(typeof(CharacterEditorBase.UnitDeleteNode))]
+        [XmlArrayItem(typeof(CharacterEditorBase.SetUnitBuffStatusNode))]
         [XmlArrayItem(typeof(SystemVariableNode))]
         [XmlArrayItem(typeof(SystemConstantNode))]
         [XmlArrayItem(typeof(AnimationParameterNode))]

@@ -36,7 +36,7 @@ public class ImportFbxUnitAnim : ImportFbxUnit
     		return pData;
     	}
     	
-    	pData = file_fbxUnitAnim.Data[no];
+    	file_fbxUnitAnim.Data.TryGetValue(no, out pData);
     	
     	return pData;
     }

@@ -38,6 +38,7 @@ namespace DrateFen.Tools.Editor.CharacterEditor
         [XmlArrayItem(typeof(GenerateBulletNode))]
         [XmlArrayItem(typeof(MoveFrontNode))]
         [XmlArrayItem(typeof(RespawnNode))]
+        [XmlArrayItem(typeof(SetUnitBuffStatusNode))]
         [XmlArrayItem(typeof(CharacterStateWindow))]
         [XmlArrayItem(typeof(InterruptNode))]
         [XmlArrayItem(typeof(AnimationParameterNode))]

@@ -321,7 +321,7 @@ namespace DrateFen.Tools.Editor.NodeBase
                         switch (item.Type)
                         {
                             case VariableType.Byte:  mcode = "ldb"; localMemory += 1; break;
-                            case VariableType.Short: mcode = "lbs"; localMemory += 2; break;
+                            case VariableType.Short: mcode = "lds"; localMemory += 2; break;
                             case VariableType.Int:   mcode = "ldi"; localMemory += 4; break;
                             case VariableType.Float: mcode = "ldf"; localMemory += 4; break;
                             case VariableType.Vector3: mcode = "ldv"; localMemory += 12; break;

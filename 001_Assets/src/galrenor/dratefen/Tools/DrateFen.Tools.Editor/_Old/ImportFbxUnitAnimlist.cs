@@ -47,7 +47,7 @@ public class ImportFbxUnitAnimlist : ImportFbxUnit
             Debug.Log("Err getFbxUnitAnimlist() no=" + no);
             return pData;
         }
-        pData = file_fbxUnitAnimlist.Data[no];
+        file_fbxUnitAnimlist.Data.TryGetValue(no, out pData);
         if (pData == null)
         {
             Debug.Log("Err getFbxUnitAnimlist() Data null=" + no);
