@@ -1,4 +1,4 @@
-// ゲームサーバーフレームワーク (DrateFen.ActionCore) の代替: MoSample が呼ぶ引数解析のみ。
+// ゲームサーバーフレームワークの DrateFen.MoUtility の代替: MoSample が呼ぶ引数解析 (Command) とログ出力の設定 (Etc / Debug) のみ。
 using System;
 using System.Collections.Generic;
 

@@ -9,7 +9,6 @@ namespace MiniJSON
         private static readonly JsonDocumentOptions Options = new JsonDocumentOptions
         {
             AllowTrailingCommas = true,
-            CommentHandling = JsonCommentHandling.Skip,
         };
 
         /// <summary>

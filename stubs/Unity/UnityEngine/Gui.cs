@@ -6,10 +6,8 @@ namespace UnityEngine
     public enum EventType
     {
         MouseDown,
-        MouseUp,
         MouseMove,
         Repaint,
-        Layout,
         ContextClick,
     }
 
@@ -30,9 +28,7 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public string name;
-
-        public static implicit operator GUIStyle(string name) => new GUIStyle { name = name };
+        public static implicit operator GUIStyle(string name) => new GUIStyle();
     }
 
     public class GUISkin

@@ -98,7 +98,7 @@ namespace UnityEngine
 
         public bool activeInHierarchy => Scene.Contains(this);
 
-                public T AddComponent<T>() where T : Component, new() => (T)AddComponent(typeof(T));
+        public T AddComponent<T>() where T : Component, new() => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
         {

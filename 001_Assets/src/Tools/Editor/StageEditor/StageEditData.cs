@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEditor;
 using UnityEngine;
 
-
 namespace DrateFen.Tools.Editor.StageEditor
 {
 	public class StageEditData
