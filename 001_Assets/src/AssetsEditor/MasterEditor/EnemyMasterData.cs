@@ -163,6 +163,7 @@ namespace DrateFen.Tools.Editor.Master
         /// </summary>
         internal void Load()
         {
+            EnemyMaster.Clear();
             using (Stream stream = File.Open(JsonFilename, FileMode.Open))
             {
                 using (StreamReader reader = new StreamReader(stream))
@@ -223,12 +224,12 @@ namespace DrateFen.Tools.Editor.Master
                     foreach (EnemyData master in EnemyMaster)
                     {
                         writer.Write("\t\t{");
-                        writer.Write("\"enemy_id\":{0}, \"unit_id\":\"{1}\", \"name\":\"{2}\"", master.enemy_id, master.unit_id, master.name);
+                        writer.Write("\"enemy_id\":{0}, \"unit_id\":\"{1}\", \"name\":\"{2}\"", master.enemy_id, master.unit_id, UnitMasterData.EscapeJson(master.name));
                         foreach (KeyValuePair<EnemyUserColumn, string> pair in master.userData)
                         {
-                            writer.Write(", \"{0}\":\"{1}\"", pair.Key.Name, pair.Value);
+                            writer.Write(", \"{0}\":\"{1}\"", UnitMasterData.EscapeJson(pair.Key.Name), UnitMasterData.EscapeJson(pair.Value));
                         }
-                        writer.WriteLine("},");
+                        writer.WriteLine(master == EnemyMaster[EnemyMaster.Count - 1] ? "}" : "},");
                     }
                     writer.WriteLine("\t]");
                     writer.WriteLine("}");

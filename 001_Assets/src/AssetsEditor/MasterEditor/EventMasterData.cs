@@ -216,12 +216,12 @@ namespace DrateFen.Tools.Editor.Master
                     foreach (EventData master in EventMaster)
                     {
                         writer.Write("\t\t{");
-                        writer.Write("\"event_id\":{0}, \"script_path\":\"{1}\"", master.event_id, master.script_path);
+                        writer.Write("\"event_id\":{0}, \"script_path\":\"{1}\"", master.event_id, UnitMasterData.EscapeJson(master.script_path));
                         foreach (KeyValuePair<EventUserColumn, string> pair in master.userData)
                         {
-                            writer.Write(", \"{0}\":\"{1}\"", pair.Key.Name, pair.Value);
+                            writer.Write(", \"{0}\":\"{1}\"", UnitMasterData.EscapeJson(pair.Key.Name), UnitMasterData.EscapeJson(pair.Value));
                         }
-                        writer.WriteLine("},");
+                        writer.WriteLine(master == EventMaster[EventMaster.Count - 1] ? "}" : "},");
                     }
                     writer.WriteLine("\t]");
                     writer.WriteLine("}");

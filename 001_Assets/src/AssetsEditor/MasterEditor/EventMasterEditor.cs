@@ -66,6 +66,10 @@ namespace DrateFen.Tools.Editor.Master
             if (GUILayout.Button("カラムを追加", GUILayout.Width(120)))
             {
                 string key = string.Format("Column{0}", m_editData.UserColumns.Count);
+                for (int n = m_editData.UserColumns.Count + 1; m_editData.FindUserColumn(key) != null; n++)
+                {
+                    key = string.Format("Column{0}", n);
+                }
                 m_editData.AddUserColumn(key);
             }
             if (GUILayout.Button("EventMasterを保存", GUILayout.Width(120)))

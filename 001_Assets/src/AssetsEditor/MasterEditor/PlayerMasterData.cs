@@ -163,6 +163,7 @@ namespace DrateFen.Tools.Editor.Master
         /// </summary>
         internal void Load()
         {
+            PlayerMaster.Clear();
             using (Stream stream = File.Open(JsonFilename, FileMode.Open))
             {
                 using (StreamReader reader = new StreamReader(stream))
@@ -223,12 +224,12 @@ namespace DrateFen.Tools.Editor.Master
                     foreach (PlayerData master in PlayerMaster)
                     {
                         writer.Write("\t\t{");
-                        writer.Write("\"player_id\":{0}, \"unit_id\":\"{1}\", \"name\":\"{2}\"", master.player_id, master.unit_id, master.name);
+                        writer.Write("\"player_id\":{0}, \"unit_id\":\"{1}\", \"name\":\"{2}\"", master.player_id, master.unit_id, UnitMasterData.EscapeJson(master.name));
                         foreach (KeyValuePair<PlayerUserColumn, string> pair in master.userData)
                         {
-                            writer.Write(", \"{0}\":\"{1}\"", pair.Key.Name, pair.Value);
+                            writer.Write(", \"{0}\":\"{1}\"", UnitMasterData.EscapeJson(pair.Key.Name), UnitMasterData.EscapeJson(pair.Value));
                         }
-                        writer.WriteLine("},");
+                        writer.WriteLine(master == PlayerMaster[PlayerMaster.Count - 1] ? "}" : "},");
                     }
                     writer.WriteLine("\t]");
                     writer.WriteLine("}");

@@ -40,6 +40,9 @@ namespace DrateFen.Tools.Editor.Master
 			}
 			if (GUILayout.Button("カラムを追加", GUILayout.Width(120))) {
 				var key = string.Format("Column{0}", m_editData.UserColumns.Count);
+				for (var n = m_editData.UserColumns.Count + 1; m_editData.FindUserColumn(key) != null; n++) {
+					key = string.Format("Column{0}", n);
+				}
 				m_editData.AddUserColumn(key);
 			}
 			if (GUILayout.Button("UnitMasterを保存", GUILayout.Width(120))) {

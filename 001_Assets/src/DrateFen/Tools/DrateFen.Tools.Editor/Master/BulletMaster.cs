@@ -159,9 +159,9 @@ namespace DrateFen.Tools.Editor.Master
 						writer.Write ("\"bullet_id\":{0}, \"unit_id\":\"{1}\", \"life_time\":\"{2}\", \"speed\":\"{3}\"",
 						              each.bullet_id, each.unit_id, each.life_time, each.speed);
 						foreach (var col in each.userData) {
-							writer.Write (", \"{0}\":\"{1}\"", col.Key.Name, col.Value);
+							writer.Write (", \"{0}\":\"{1}\"", UnitMasterData.EscapeJson (col.Key.Name), UnitMasterData.EscapeJson (col.Value));
 						}
-						writer.WriteLine ("},");
+						writer.WriteLine (each == BulletMaster [BulletMaster.Count - 1] ? "}" : "},");
 					}
 					writer.WriteLine ("\t]");
 					writer.WriteLine ("}");
@@ -215,6 +215,9 @@ namespace DrateFen.Tools.Editor.Master
 			}
 			if (GUILayout.Button ("カラムを追加", GUILayout.Width (120))) {
 				string key = string.Format ("Column{0}", m_editData.UserColumns.Count);
+				for (int n = m_editData.UserColumns.Count + 1; m_editData.FindUserColumn (key) != null; n++) {
+					key = string.Format ("Column{0}", n);
+				}
 				m_editData.AddUserColumn(key);
 			}
 			if (GUILayout.Button ("BulletMasterを保存", GUILayout.Width (120))) {
