@@ -24,7 +24,12 @@ namespace DrateFen.Tools.Tests
         /// <summary>エディタホストにコマンドを一行ずつ渡し、出力を返す</summary>
         internal static string Editor(string project, params string[] lines) => Run("UnityEditorHost.dll", project, lines).Output;
 
-        internal static (string Output, int ExitCode) Run(string dll, string arguments, params string[] lines)
+        /// <summary>小数点がカンマのロケール (de_DE) でエディタホストを動かす</summary>
+        internal static string CommaLocaleEditor(string project, params string[] lines) => Run("UnityEditorHost.dll", project, lines, "de_DE.UTF-8").Output;
+
+        internal static (string Output, int ExitCode) Run(string dll, string arguments, params string[] lines) => Run(dll, arguments, lines, null);
+
+        private static (string Output, int ExitCode) Run(string dll, string arguments, string[] lines, string locale)
         {
             var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, dll)}\" {arguments}")
             {
@@ -32,6 +37,10 @@ namespace DrateFen.Tools.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
             };
+            if (locale != null)
+            {
+                info.Environment["LC_ALL"] = locale;
+            }
             using Process process = Process.Start(info);
             process.StandardInput.Write(string.Join("\n", lines) + "\n");
             process.StandardInput.Close();

@@ -20,7 +20,7 @@ namespace DrateFen.Tools.Tests
             Assert.Contains("StageMasterを保存しました.", output);
             Assert.Contains("<PrefabPath>Assets/Stages/Stage5.prefab</PrefabPath>", File.ReadAllText(Path.Combine(project, "Master", "StageEditData.xml")));
             Assert.Contains("{\"stage_id\":5, \"prefab_path\":\"Stages/Stage5\", \"script_path\":\"script/stage5.mos\", \"collision_path\":\"\", "
-                + "\"sight_count_x\":\"0\", \"sight_count_y\":\"0\", \"sight_offset\":\"0\", \"sight_row_offset\":\"0\", \"Bgm\":\"field.ogg\"},",
+                + "\"sight_count_x\":\"0\", \"sight_count_y\":\"0\", \"sight_offset\":\"0\", \"sight_row_offset\":\"0\", \"Bgm\":\"field.ogg\"}\n\t]",
                 File.ReadAllText(Path.Combine(project, "Master", "StageMaster.json")));
 
             string reopened = Host.Editor(project, "menu DrateFen/StageEditor");
@@ -33,7 +33,8 @@ namespace DrateFen.Tools.Tests
         public void StageDataEditorWritesInitScriptPrefabAndCollision()
         {
             string project = Host.NewProject();
-            string output = Host.Editor(project, "menu DrateFen/StageEditor", "click 1 1", "click 1 10",
+            // 小数点がカンマのロケールでもスクリプトの実数は「.」で書く
+            string output = Host.CommaLocaleEditor(project, "menu DrateFen/StageEditor", "click 1 1", "click 1 10",
                 "click 2 3", Path.Combine(project, "Assets", "Stage1.prefab"),
                 "click 2 5", Path.Combine(project, "Master", "Stage1.cbin"),
                 "click 2 7", Path.Combine(project, "Master", "Stage1_init.inc"),
@@ -83,8 +84,8 @@ namespace DrateFen.Tools.Tests
             Assert.Equal(new[] { 2, 0, 1, 0, 12, 0, 8 }, new[] { reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32() });
             // 頂点0 (-0.5,-0.5,-0.5) を 拡大 (10,1,4) → Y軸90度回転 → 平行移動 (0,-1,0) = (-2, -1.5, 5)、小数3桁に丸め
             reader.BaseStream.Position = 272;
-            Assert.Equal(-1.999f, reader.ReadSingle(), 3);
-            Assert.Equal(-1.499f, reader.ReadSingle(), 3);
+            Assert.Equal(-2.0f, reader.ReadSingle(), 3);
+            Assert.Equal(-1.5f, reader.ReadSingle(), 3);
             Assert.Equal(5.0f, reader.ReadSingle(), 3);
             reader.BaseStream.Position = 368;
             Assert.Equal(new[] { 1f, 0f, 1f }, new[] { reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle() });

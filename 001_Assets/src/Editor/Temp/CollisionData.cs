@@ -86,7 +86,7 @@ namespace DrateFen.Tools.Editor.StageEditor
 
 		private float GetFixedValue(float a)
 		{
-			return (int)(a * 1000d + 0.5) / 1000f;
+			return (int)Math.Floor(a * 1000d + 0.5) / 1000f;
 		}
 
 		internal void Save(BinaryWriter writer, string name)

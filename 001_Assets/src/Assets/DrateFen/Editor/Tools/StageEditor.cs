@@ -114,6 +114,10 @@ namespace DrateFen.Tools.Editor.StageEditor
             if (GUILayout.Button("カラムを追加", GUILayout.Width(120)))
             {
                 string name = string.Format("Column{0}", m_editData.UserColumns.Count);
+                for (int n = m_editData.UserColumns.Count + 1; m_editData.FindUserColumn(name) != null; n++)
+                {
+                    name = string.Format("Column{0}", n);
+                }
                 m_editData.AddUserColumn(name);
             }
             if (GUILayout.Button("StageMasterを保存", GUILayout.Width(120)))
@@ -185,11 +189,11 @@ namespace DrateFen.Tools.Editor.StageEditor
 					foreach (var record in stageMaster.StageMaster) {
 						sw.Write ("\t\t{");
 						sw.Write ("\"stage_id\":{0}, \"prefab_path\":\"{1}\", \"script_path\":\"{2}\", \"collision_path\":\"{3}\", \"sight_count_x\":\"{4}\", \"sight_count_y\":\"{5}\", \"sight_offset\":\"{6}\", \"sight_row_offset\":\"{7}\"", 
-							record.stage_id, record.prefab_path, record.script_path, record.collision_path, record.sight_count_x, record.sight_count_z, record.sight_offset, record.sight_row_offset);
+							record.stage_id, Master.UnitMasterData.EscapeJson (record.prefab_path), Master.UnitMasterData.EscapeJson (record.script_path), Master.UnitMasterData.EscapeJson (record.collision_path), record.sight_count_x, record.sight_count_z, record.sight_offset, record.sight_row_offset);
 						foreach (var pair in record.userData) {
-							sw.Write (", \"{0}\":\"{1}\"", pair.Key.Name, pair.Value);
+							sw.Write (", \"{0}\":\"{1}\"", Master.UnitMasterData.EscapeJson (pair.Key.Name), Master.UnitMasterData.EscapeJson (pair.Value));
 						}
-						sw.WriteLine ("},");
+						sw.WriteLine (record == stageMaster.StageMaster [stageMaster.StageMaster.Count - 1] ? "}" : "},");
 					} // for
 					sw.WriteLine ("\t]");
 					sw.WriteLine ("}");

@@ -7,6 +7,7 @@
 using UnityEngine;
 using UnityEditor;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Collections.Generic;
 using DrateFen.Tools.Scripts.Collision;
@@ -345,7 +346,7 @@ namespace DrateFen.Tools.Editor.StageEditor {
 					if(info.Type != TeamInfo.InfoType.TeamInfoTypeNormal) {
 						continue;
 					}				
-					writer.WriteLine(string.Format("\tlvl_teamInitPos({0},{1:f}f,{2:f}f,{3:f}f,{4:f}f,{5});", info.TeamId,
+					writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "\tlvl_teamInitPos({0},{1:f}f,{2:f}f,{3:f}f,{4:f}f,{5});", info.TeamId,
 					   	info.transform.position.x, info.transform.position.y, info.transform.position.z,
 						info.Range, (int)info.transform.eulerAngles.y));
 				}
@@ -354,7 +355,7 @@ namespace DrateFen.Tools.Editor.StageEditor {
 					if(info.Type != TeamInfo.InfoType.TeamInfoTypeRespawn) {
 						continue;
 					}				
-					writer.WriteLine(string.Format("\tlvl_teamRspnPos({0},{1:f}f,{2:f}f,{3:f}f,{4:f}f,{5});", info.TeamId,
+					writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "\tlvl_teamRspnPos({0},{1:f}f,{2:f}f,{3:f}f,{4:f}f,{5});", info.TeamId,
 					   	info.transform.position.x, info.transform.position.y, info.transform.position.z,
 						info.Range, (int)info.transform.eulerAngles.y));
 				}
@@ -365,7 +366,7 @@ namespace DrateFen.Tools.Editor.StageEditor {
 				writer.WriteLine("");
 				writer.WriteLine("\t//イベント配置---start");
 				foreach(var info in eventInfos) {
-					writer.WriteLine(string.Format("\tlvl_EventTriger( {0}, {1:f}f, {2:f}f, {3:f}f, {4:f}f, {5:f}f, {6:f}f, 0.0f );", info.EventId,
+					writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "\tlvl_EventTriger( {0}, {1:f}f, {2:f}f, {3:f}f, {4:f}f, {5:f}f, {6:f}f, 0.0f );", info.EventId,
 				   	info.transform.position.x, info.transform.position.y, info.transform.position.z,
 						info.transform.localScale.x, info.transform.localScale.y, info.transform.localScale.z));
 				}
@@ -380,7 +381,7 @@ namespace DrateFen.Tools.Editor.StageEditor {
 				foreach(var info in staticObjectInfos) {
 					writer.WriteLine("\tlbl_static_begin();");
 					writer.WriteLine(string.Format("\tlbl_staticID( {0} );", info.UnitId));
-					writer.WriteLine(string.Format("\tlbl_static_pos( {0:f}f, {1:f}f, {2:f}f );", 
+					writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "\tlbl_static_pos( {0:f}f, {1:f}f, {2:f}f );", 
 						info.transform.position.x, info.transform.position.y, info.transform.position.z));
 					writer.WriteLine("\tlbl_static_end();");
 				}
@@ -396,7 +397,7 @@ namespace DrateFen.Tools.Editor.StageEditor {
 				foreach(var info in enemyInfos) {
 					writer.WriteLine("");
 					writer.WriteLine("\tlvl_pop_begin();");
-					writer.WriteLine(string.Format("\tlvl_pop_pos({0:f}f,{1:f}f,{2:f}f);", 
+					writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "\tlvl_pop_pos({0:f}f,{1:f}f,{2:f}f);", 
 						info.transform.position.x, info.transform.position.y, info.transform.position.z));
 					writer.WriteLine(string.Format("\tlvl_pop_angle({0});", (int)info.transform.eulerAngles.y));
 					writer.WriteLine(string.Format("\tlvl_pop_group({0});", info.GroupId));
@@ -405,8 +406,8 @@ namespace DrateFen.Tools.Editor.StageEditor {
 						writer.WriteLine(string.Format("\tlvl_pop_enemyLUID({0});", info.UniqueId));
 					}
 					writer.WriteLine(string.Format("\tlvl_pop_count({0}, {1});", info.PopMin, info.PopMax));
-					writer.WriteLine(string.Format("\tlvl_pop_interval({0:f}f, {1:f}f);", info.PopIntervalMin, info.PopIntervalMax));
-					writer.WriteLine(string.Format("\tlvl_pop_range({0:f}f);", info.Range));
+					writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "\tlvl_pop_interval({0:f}f, {1:f}f);", info.PopIntervalMin, info.PopIntervalMax));
+					writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "\tlvl_pop_range({0:f}f);", info.Range));
 					writer.WriteLine(string.Format("\tlvl_pop_limit({0});", info.PopLimit));
 					writer.WriteLine("\tlvl_pop_end();");
 				}
@@ -417,7 +418,7 @@ namespace DrateFen.Tools.Editor.StageEditor {
 				&& m_editData.SightCountZ != 0) {
 				writer.WriteLine("");
 				writer.WriteLine("\t//視界配置情報");
-				writer.WriteLine(string.Format("\tlvl_set_sight_info({0}, {1}, {2:f}f, {3:f}f);"
+				writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "\tlvl_set_sight_info({0}, {1}, {2:f}f, {3:f}f);"
 					, m_editData.SightCountX, m_editData.SightCountZ
 					, m_editData.SightOffset, m_editData.SightRowOffset ));
 			}
