@@ -50,10 +50,48 @@ namespace DrateFen.Tools.Tests
             Assert.Equal("#include \"CommonCharacterLocalMemoryMap.h\"\n\n", File.ReadAllText(Path.Combine(project, "Character_param.h")));
 
             string again = Path.Combine(project, "Again.mos");
-            string reopened = Host.Editor(project, "menu DrateFen/CharacterEditor", "click 1 7", xml, "click 1 68", again);
+            string other = Path.Combine(project, "Master", "Other.xml");
+            File.WriteAllText(other, "<Other />");
+            string reopened = Host.Editor(project, "menu DrateFen/CharacterEditor", "click 1 10", "click 1 7", xml, "click 1 68", again,
+                "click 1 64", other,            // 読めないファイルを開く
+                "click 1 65");                  // 上書き保存は開いていたファイルへ
             Assert.Contains("== Attack ==", reopened);
             Assert.Contains("62:有効=<true>", reopened);
+            Assert.DoesNotContain("] LocalMemory", reopened.Substring(reopened.IndexOf("> click 1 68")));
             Assert.Equal(script.Replace("Character_param.h", "Again_param.h"), File.ReadAllText(again));
+            Assert.Equal("<Other />", File.ReadAllText(other));
+            Assert.Contains("SetUnitBuffStatusNode", File.ReadAllText(xml));
+        }
+
+        [Fact]
+        public void CharacterEditorNodesWriteCallsDefaultsAndInvariantLiterals()
+        {
+            string project = Host.NewProject();
+            string mos = Path.Combine(project, "Nodes.mos");
+            string output = Host.CommaLocaleEditor(project, "menu DrateFen/CharacterEditor",
+                "context 1 システム処理/待機 100 0",
+                "context 1 ユニット制御/アニメーションパラメータ 200 0",
+                "context 1 ユニット制御/前方へ移動 300 0",
+                "context 1 共通処理/ユニット生成 400 0",
+                "context 1 変数・定数/定数 400 200",
+                "context 1 変数・定数/比較分岐 500 0",
+                "context 1 変数・定数/変数 500 200",
+                "context 1 変数・定数/定数 500 300",
+                "context 1 システム処理/ステートラベル 600 0",
+                "click 1 3", "click 1 8", "click 1 11", "click 1 17", "click 1 20", "click 1 27",
+                "click 1 30", "click 1 35",     // 前方へ移動 → ユニット生成（勢力ID・位置は未接続）
+                "click 1 52", "click 1 38",     // 定数 → UnitMasterId
+                "click 1 47", "click 1 59", "click 1 80", "click 1 62", "click 1 87", "click 1 65", "click 1 68", "click 1 94",
+                "set 1 14 1.5", "set 1 24 speed", "set 1 56 7", "set 1 74 Arg1 < Arg2", "set 1 83 Float", "set 1 84 x",
+                "set 1 90 Float", "set 1 91 2.0625", "set 1 101 Near",
+                "set 1 23 Float", "set 1 25 0.0625",
+                "click 1 108", mos,
+                "click 1 67",                   // 比較分岐の Arg2 を外す
+                "click 1 108", Path.Combine(project, "NoArg2.mos"));
+            Assert.DoesNotContain("Exception", output);
+            Assert.Contains("スクリプトの出力に失敗しました。", output);
+            Assert.Contains("\twait(1.50f);\n\tUnit_ParameterNameFloat(\"speed\", _f(0.0625f));\n\tUnit_move_front();\n"
+                + "\tcmn_unit_create(_i(7), _i(0), _v3(0.0f, 0.0f, 0.0f));\n\tcmpf(r(x), _f(2.0625f));\n\tblt(Near);\n", File.ReadAllText(mos));
         }
 
         [Fact]
@@ -141,9 +179,15 @@ namespace DrateFen.Tools.Tests
             Assert.Equal("#include \"CommonAILocalMemoryMap.h\"\n\n", File.ReadAllText(Path.Combine(project, "Enemy_param.h")));
 
             string again = Path.Combine(project, "Again.mos");
-            string reopened = Host.Editor(project, "menu DrateFen/AIEditor", "click 1 2", xml, "click 1 18", "click 1 6", again);
+            string other = Path.Combine(project, "Master", "Other.xml");
+            File.WriteAllText(other, "<Other />");
+            string reopened = Host.Editor(project, "menu DrateFen/AIEditor", "click 1 5", "click 1 2", xml, "click 1 18", "click 1 6", again,
+                "click 1 2", other,             // 読めないファイルを開く
+                "click 1 3");                   // 上書き保存は開いていたファイルへ
             Assert.Contains("52:有効=<true>", reopened);
+            Assert.DoesNotContain("] LocalMemory", reopened.Substring(reopened.IndexOf("> click 1 18")));
             Assert.Equal(script.Replace("Enemy", "Again"), File.ReadAllText(again));
+            Assert.Equal("<Other />", File.ReadAllText(other));
         }
 
         [Fact]
@@ -151,6 +195,23 @@ namespace DrateFen.Tools.Tests
         {
             string output = Host.Editor(Host.NewProject(), "menu DrateFen/AIEditor", "click 1 1", "click 1 18", "context 2 変数・定数/定数 100 100");
             Assert.Contains("== 定数 ==", output);
+        }
+
+        [Fact]
+        public void AIEditorReportsAFailedInitializeGraph()
+        {
+            string project = Host.NewProject();
+            string output = Host.Editor(project, "menu DrateFen/AIEditor", "click 1 18",
+                "context Initialize システム処理/ステートラベル 200 0",
+                "context Initialize システム処理/ステートラベル 300 0",
+                "set Initialize 16 Dup", "set Initialize 26 Dup",
+                "click 1 6", Path.Combine(project, "Dup.mos"),          // ステートラベルが重複
+                "click Initialize 18",
+                "context Initialize 変数・定数/比較分岐 100 100",
+                "click Initialize 4", "click Initialize 19",
+                "click 1 6", Path.Combine(project, "NoTrue.mos"));      // 比較分岐の True が未接続
+            Assert.Equal(3, output.Split("スクリプトの出力に失敗しました。").Length);
+            Assert.DoesNotContain("スクリプトを出力しました。", output);
         }
 
         [Fact]

@@ -91,13 +91,18 @@ namespace DrateFen.Tools.Editor.AIEditor
                     string filePath = EditorUtility.OpenFilePanel("編集ファイルを開く", "Master", "xml");
                     if (!string.IsNullOrEmpty(filePath))
                     {
-                        m_editFile = filePath;
                         using (Stream stream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
                             var serializer = new XmlSerializer(typeof(AIEditorData));
                             m_editData = serializer.Deserialize(stream) as AIEditorData;
                         }
+                        m_editFile = filePath;
                         OnDeserialize();
+                        if (m_localMemoryEditor != null)
+                        {
+                            m_localMemoryEditor.Close();
+                            m_localMemoryEditor = null;
+                        }
                     }
                 }
 
@@ -318,7 +323,10 @@ namespace DrateFen.Tools.Editor.AIEditor
                 // 入力チェックと入力変数のセットアップ
                 {
                     List<string> checkedStates = new List<string>();
-                    builder.CheckState(m_editData.Initialize, checkedStates);
+                    if (!builder.CheckState(m_editData.Initialize, checkedStates))
+                    {
+                        return false;
+                    }
                     builder.SetupVariables(m_editData.Initialize);
 
                     foreach (AIEditorData.Action action in m_editData.Actions)
@@ -342,7 +350,10 @@ namespace DrateFen.Tools.Editor.AIEditor
                 block.AddLine("exit()");
                 block.IsTerminated = true;
 
-                builder.BuildScript(m_editData.Initialize);
+                if (!builder.BuildScript(m_editData.Initialize))
+                {
+                    return false;
+                }
             }
 
             // Idle
@@ -423,7 +434,7 @@ namespace DrateFen.Tools.Editor.AIEditor
             foreach (float distIndex in distances)
             {
                 float dist = (float)distIndex;
-                block.AddLine($"cmpf({distance}, _f({dist:f}f))");
+                block.AddLine(System.FormattableString.Invariant($"cmpf({distance}, _f({dist:f}f))"));
                 if (actions[dist].Count == 1 && actions[dist][0].Rate == 100)
                 {
                     // 100%しかない場合は、そのままジャンプできる

@@ -77,7 +77,7 @@ namespace DrateFen.Tools.Editor.AIEditor
                 pos = builder.FindVariable(variableNodes[0]);
             }
 
-            block.AddLine($"ai_Approach({pos}, _f({Speed:f}f), _f({RotationSpeed:f}f), _f({Range:f}f))");
+            block.AddLine(FormattableString.Invariant($"ai_Approach({pos}, _f({Speed:f}f), _f({RotationSpeed:f}f), _f({Range:f}f))"));
             return BuildScriptNextNode(builder, block);
         }
     }

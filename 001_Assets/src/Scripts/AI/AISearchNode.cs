@@ -36,7 +36,7 @@ namespace DrateFen.Tools.Editor.AIEditor
 
         public override bool BuildScript(ScriptBuilder builder, ScriptBlock block)
         {
-            block.AddLine($"ai_Search(_f({this.Range:f}f))");
+            block.AddLine(System.FormattableString.Invariant($"ai_Search(_f({this.Range:f}f))"));
 
             return this.BuildScriptNextNode(builder, block);
         }

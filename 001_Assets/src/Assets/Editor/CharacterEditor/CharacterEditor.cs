@@ -140,7 +140,6 @@ namespace DrateFen.Tools.Editor.CharacterEditor
 				string file_path = EditorUtility.OpenFilePanel("編集ファイルを開く", "Master", "xml");
 				if (!string.IsNullOrEmpty(file_path))
 				{
-					m_editFile = file_path;
 					using (Stream stream = File.Open(file_path, FileMode.Open, FileAccess.Read, FileShare.Read))
 					{
 
@@ -153,12 +152,17 @@ namespace DrateFen.Tools.Editor.CharacterEditor
 						catch
 						{
 							stream.Seek(0, SeekOrigin.Begin);
-							m_editData = new CharacterEditorData();
 							XmlSerializer xml = new XmlSerializer(typeof(CharacterStateWindow));
-							m_editData.State = xml.Deserialize(stream) as CharacterStateWindow;
+							m_editData = new CharacterEditorData { State = xml.Deserialize(stream) as CharacterStateWindow };
 						}
 					}
+					m_editFile = file_path;
 					OnDeserialize();
+					if (m_localMemoryEditor != null)
+					{
+						m_localMemoryEditor.Close();
+						m_localMemoryEditor = null;
+					}
 				}
 			}
 			if (GUILayout.Button("上書き保存", GUILayout.Width(80)))

@@ -41,7 +41,7 @@ namespace DrateFen.Tools.Editor.CharacterEditor
 
         public override bool BuildScript( ScriptBuilder builder, ScriptBlock block ) 
         {
-			block.AddLine( string.Format( "Unit_gen_bullet({0:f}f, {1:f}f, {2:f}f, _i({3}))", Offset.x, Offset.y, Offset.z, BulletID ) );
+			block.AddLine( string.Format( System.Globalization.CultureInfo.InvariantCulture, "Unit_gen_bullet({0:f}f, {1:f}f, {2:f}f, _i({3}))", Offset.x, Offset.y, Offset.z, BulletID ) );
 
 			return BuildScriptNextNode( builder, block );
         }

@@ -32,7 +32,7 @@ namespace DrateFen.Tools.Editor.CharacterEditor
 
         public override bool BuildScript( ScriptBuilder builder, ScriptBlock block )
         {
-            block.AddLine( "Unit_move_front" );
+            block.AddLine( "Unit_move_front()" );
 
 			return BuildScriptNextNode( builder, block );
         }

@@ -44,7 +44,7 @@ namespace DrateFen.Tools.Editor.CharacterEditor
 
         public override bool BuildScript( ScriptBuilder builder, ScriptBlock block ) 
         {
-			block.AddLine( string.Format( "Unit_SubCollision({0:f}f, {1:f}f, {2:f}f, _f({3:f}f), _f({4:f}f))", Offset.x, Offset.y, Offset.z, Range, Time ) );
+			block.AddLine( string.Format( System.Globalization.CultureInfo.InvariantCulture, "Unit_SubCollision({0:f}f, {1:f}f, {2:f}f, _f({3:f}f), _f({4:f}f))", Offset.x, Offset.y, Offset.z, Range, Time ) );
 
 			return BuildScriptNextNode( builder, block );
         }

@@ -45,10 +45,13 @@ namespace DrateFen.Tools.Editor.NodeBase
 		{
 			Vector2 min = new Vector2(0.0f, 0.0f);
 			Vector2 max = new Vector2(0.0f, 0.0f);
-			foreach (Node child in Holder.Children)
+			if (Holder != null)
 			{
-				min = Vector2.Min(min, child.Rect.min);
-				max = Vector2.Max(max, child.Rect.max);
+				foreach (Node child in Holder.Children)
+				{
+					min = Vector2.Min(min, child.Rect.min);
+					max = Vector2.Max(max, child.Rect.max);
+				}
 			}
 			Rect scroll_rect = new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
 

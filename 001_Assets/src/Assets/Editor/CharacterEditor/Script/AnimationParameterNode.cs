@@ -68,7 +68,7 @@ namespace DrateFen.Tools.Editor.CharacterEditor
 				block.AddLine(string.Format("Unit_ParameterNameInt(\"{0}\", _i({1}))", Name, IntValue));
 				break;
 			case AnimationParameterType.Float:
-				block.AddLine(string.Format("Unit_ParameterNameFloat(\"{0}\", _f({1:f}f))", Name, FloatValue));
+				block.AddLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Unit_ParameterNameFloat(\"{0}\", _f({1:0.0######}f))", Name, FloatValue));
 				break;
 			case AnimationParameterType.Trigger:
 				block.AddLine(string.Format("Unit_ParameterNameTrigger(\"{0}\")", Name));

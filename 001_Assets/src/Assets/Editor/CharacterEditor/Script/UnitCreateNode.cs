@@ -71,7 +71,7 @@ namespace DrateFen.Tools.Editor.CharacterEditorBase
 				}
 			}
 
-			block.AddLine(string.Format("cmn_unit_create({0}, {1}, {2})", id_var, type_var, pos_var));
+			block.AddLine(string.Format("cmn_unit_create({0}, {1}, {2})", id_var, (object)type_var ?? "_i(0)", (object)pos_var ?? "_v3(0.0f, 0.0f, 0.0f)"));
 
 			return BuildScriptNextNode(builder, block);
 		}

@@ -31,7 +31,7 @@ namespace DrateFen.Tools.Editor.CharacterEditorBase
 
 		public override bool BuildScript (NodeBase.ScriptBuilder builder, NodeBase.ScriptBlock block)
 		{
-			block.AddLine(string.Format("wait({0:f}f)", Time));
+			block.AddLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "wait({0:f}f)", Time));
 
 			return BuildScriptNextNode(builder, block);
 		}

@@ -1,5 +1,6 @@
 using DrateFen;
 using System;
+using System.Globalization;
 using UnityEditor;
 using UnityEngine;
 
@@ -94,9 +95,9 @@ namespace DrateFen.Tools.Editor.NodeBase
                 case VariableType.Int:
                     return string.Format("_i({0})", this.IntValue);
                 case VariableType.Float:
-                    return string.Format("_f({0:f}f)", this.FloatValue);
+                    return string.Format(CultureInfo.InvariantCulture, "_f({0:0.0######}f)", this.FloatValue);
                 case VariableType.Vector3:
-                    return string.Format("_v3({0:f}f, {1:f}f, {2:f}f)", this.Vector3Value.x, this.Vector3Value.y, this.Vector3Value.z);
+                    return string.Format(CultureInfo.InvariantCulture, "_v3({0:0.0######}f, {1:0.0######}f, {2:0.0######}f)", this.Vector3Value.x, this.Vector3Value.y, this.Vector3Value.z);
             }
             throw new NotImplementedException();
         }

@@ -55,7 +55,7 @@ namespace DrateFen.Tools.Editor.NodeBase
         /// <returns></returns>
         public override bool BuildScript(ScriptBuilder builder, ScriptBlock block)
         {
-            string def = string.Format("dbg_print(\"{0}\")", this.Text);
+            string def = string.Format("dbg_print(\"{0}\")", this.Text.Replace("\\", "\\\\").Replace("\"", "\\\""));
             if (builder.DebugMode)
             {
                 block.AddLine(def);

@@ -55,6 +55,11 @@ namespace DrateFen.Tools.Editor.NodeBase
                     return false;
                 }
             }
+            else
+            {
+                Debug.LogErrorFormat("{0}が設定されていません。: {1}", this.InputPins[1].Name, Path);
+                return false;
+            }
 
             nodes = Parent.FindConnectedNodes<VariableNodeBase>(this.InputPins[2]);
             ScriptVariable input2 = null;
@@ -65,6 +70,11 @@ namespace DrateFen.Tools.Editor.NodeBase
                 {
                     return false;
                 }
+            }
+            else
+            {
+                Debug.LogErrorFormat("{0}が設定されていません。: {1}", this.InputPins[2].Name, Path);
+                return false;
             }
 
             var nodesTrue = Parent.FindConnectedNodes<StateWindow>(this.OutputPins[0]);
@@ -139,11 +149,14 @@ namespace DrateFen.Tools.Editor.NodeBase
                 {
                         if (nodesTrue.Count > 0)
                         {
-                            BuildScript(block, input1, input2, nodesTrue[0].Name);
+                            if (!BuildScript(block, input1, input2, nodesTrue[0].Name))
+                            {
+                                return false;
+                            }
                         }
-                        else
+                        else if (!BuildScript(block, input1, input2, nodesBranchTrue[0].Name))
                         {
-                            BuildScript(block, input1, input2, nodesBranchTrue[0].Name);
+                            return false;
                         }
                     }
                     break;
