@@ -15,23 +15,24 @@ namespace DrateFen.Tools.Tests
             File.WriteAllText(Path.Combine(project, "Assets", "Anim", "Walk.fbx"), "");
             File.WriteAllText(Path.Combine(project, "Assets", "Anim", "Run.fbx"), "");
             string editFile = Path.Combine(project, "Assets", "Unit", "UnitAnim.prefab");
-            Host.Editor(project, "menu DrateFen/AnimationConverter",
+            string created = Host.Editor(project, "menu DrateFen/AnimationConverter",
+                "click 1 15", "click 1 16", "click 1 17",                           // 編集ファイルが無いうちは何もしない
                 "click 1 2", editFile, Path.Combine(project, "Assets", "Anim"),     // 新規作成、アニメーションフォルダ
                 "click 1 15", Path.Combine(project, "Assets", "Anim", "Walk.fbx"),  // データを追加
                 "click 1 23", Path.Combine(project, "Assets", "Anim", "Run.fbx"),
                 "set 1 16 walk", "set 1 19 30", "set 1 21 true",
                 "set 1 24 run", "set 1 26 5", "set 1 27 20", "set 1 28 1.5",
                 "click 1 32");                                                      // データを保存
+            Assert.DoesNotContain("Exception", created);
             string prefab = File.ReadAllText(editFile);
             Assert.Contains("AnimationData", prefab);
             Assert.Contains("\"FbxBasePath\": \"Assets/Anim\"", prefab);
 
             string output = Host.Editor(project, "menu DrateFen/AnimationConverter",
                 "click 1 3", editFile,                                              // 編集
-                "set 1 19 30", "set 1 27 20",
                 "click 1 33", Path.Combine(project, "Assets", "Unit"));             // データを作成
-            Assert.Contains("15:<1>  16:<walk>  17:GameObject=<Assets/Anim/Walk.fbx>", output);
-            Assert.Contains("23:<2>  24:<run>  25:GameObject=<Assets/Anim/Run.fbx>  26:<5>  27:<0>  28:<1.5>  29:<false>", output);
+            Assert.Contains("15:<1>  16:<walk>  17:GameObject=<Assets/Anim/Walk.fbx>  18:<0>  19:<30>", output);
+            Assert.Contains("23:<2>  24:<run>  25:GameObject=<Assets/Anim/Run.fbx>  26:<5>  27:<20>  28:<1.5>  29:<false>", output);
             Assert.Contains("\"type\": \"UnityEngine.AnimationClip\"", File.ReadAllText(Path.Combine(project, "Assets", "Unit", "Clip", "walk.anim")));
             Assert.True(File.Exists(Path.Combine(project, "Assets", "Unit", "Clip", "run.anim")));
             string meta = File.ReadAllText(Path.Combine(project, "Assets", "Anim", "Run.fbx.meta")).Replace(" ", "");

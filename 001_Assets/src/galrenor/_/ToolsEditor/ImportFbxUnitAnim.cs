@@ -127,7 +127,7 @@ public class ImportFbxUnitAnim : ImportFbxUnit
     		path = getImportPath( i );
 			if ( path.Equals("") ) {
 			} else {
-				if ( path[0].Equals("0") ) {
+				if ( path[0].Equals('0') ) {
 				} else {
 					file = path;
 				}

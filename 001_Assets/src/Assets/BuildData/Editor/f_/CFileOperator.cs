@@ -183,7 +183,7 @@ public class CFileOperator
 
         // 文字データ数計算
         start_byte = mData[mFilePt];
-        if (start_byte > 128)
+        if (start_byte >= 128)
         {
             start_pt = 2;
         }

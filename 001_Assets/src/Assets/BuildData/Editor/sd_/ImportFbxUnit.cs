@@ -48,7 +48,7 @@ public class ImportFbxUnit
             i = wk_path.LastIndexOf( "/" );
         }
 
-        ret_path = wk_path.Substring(0, i);
+        ret_path = i < 0 ? "" : wk_path.Substring(0, i);
 
         return ret_path;
     }

@@ -48,7 +48,7 @@ namespace DrateFen.Tools.Editor.AnimationEditor
         void DrawSaveFileView()
         {
             EditorGUILayout.BeginHorizontal();
-            if(GUILayout.Button("データを追加",GUILayout.Width(80)))
+            if(GUILayout.Button("データを追加",GUILayout.Width(80)) && m_editData != null)
             {
                 var add_fbx = EditorUtility.OpenFilePanel("fbxファイル", m_editData.FbxBasePath, "fbx");
                 var assets_index = add_fbx.IndexOf("Assets");
@@ -58,7 +58,7 @@ namespace DrateFen.Tools.Editor.AnimationEditor
                 }
             }
 
-            if(GUILayout.Button("データを保存",GUILayout.Width(80)))
+            if(GUILayout.Button("データを保存",GUILayout.Width(80)) && m_editData != null)
             {
                 if (!File.Exists(m_editFileName))
                 {
@@ -75,7 +75,7 @@ namespace DrateFen.Tools.Editor.AnimationEditor
 
             GUILayout.Space(10.0f);
 
-            if(GUILayout.Button("データを作成"))
+            if(GUILayout.Button("データを作成") && m_editData != null)
             {
                  SaveAnimationData();
             }

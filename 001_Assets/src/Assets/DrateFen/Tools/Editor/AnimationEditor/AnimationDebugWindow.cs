@@ -33,13 +33,14 @@ namespace DrateFen.Tools.Editor.AnimationEditor
             GameObject select_obj = EditorGUILayout.ObjectField(m_selectObj, typeof(GameObject)) as GameObject;
             if (select_obj)
             {
-                if (select_obj != m_selectObj)
+                bool changed = select_obj != m_selectObj;
+                if (changed)
                 {
                     m_selectObj = select_obj;
                     ListupAnimClip();
                 }
 
-                if (Application.isPlaying)
+                if (Application.isPlaying && (changed || !m_playObj))
                 {
                     if (m_playObj)
                     {

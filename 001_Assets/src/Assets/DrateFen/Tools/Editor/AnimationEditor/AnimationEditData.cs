@@ -52,6 +52,7 @@ namespace DrateFen.Tools.Editor.AnimationEditor
             if(fbx_model)
             {
                 ChangeFbxModel(fbx_model);
+                EndFrame = state.EndFrame;
             }
         }
 

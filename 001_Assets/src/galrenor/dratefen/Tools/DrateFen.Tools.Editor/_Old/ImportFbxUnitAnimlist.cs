@@ -141,6 +141,10 @@ public class ImportFbxUnitAnimlist : ImportFbxUnit
 		
 		AnimationClip clip;
 		AnimatorController controller = null;
+		if ( animationInfo == null || animationInfo.Count <= 0 ) {
+			Debug.LogError("Err Animation Info Len" );
+			return;
+		}
 		Debug.Log("setting=" + animationInfo[0].Setting );
 		// 初期化
 		if ( animationInfo[0].Setting == 0 && AssetDatabase.FindAssets( makeAnimatorFile+".controller" ) != null ) {
@@ -164,11 +168,6 @@ public class ImportFbxUnitAnimlist : ImportFbxUnit
 		
 		
 		
-
-		if ( animationInfo == null || animationInfo.Count <= 0 ) {
-			Debug.LogError("Err Animation Info Len" );
-			return;
-		}
 		
         animLen = animationInfo.Count;
         
