@@ -235,6 +235,9 @@ namespace DrateFen.Tools.Editor.Master
                     writer.WriteLine("}");
                 }
             }
+
+            //タイムスタンプの更新
+            m_updateDate = File.GetLastWriteTime(JsonFilename);
         }
 
         /// <summary>
