@@ -225,10 +225,10 @@ namespace DrateFen.Tools.Editor.AnimationEditor
             foreach (var state in m_editData.States)
             {
                 var importData = new FileFbxUnitAnim.sData();
-                importData.Run = 1;
+                importData.Run = (int)FileFbxUnitAnim.RunFlg.On;
                 importData.FrameStart = state.StartFrame;
                 importData.FrameEnd = state.EndFrame;
-                importData.Loop = state.Loop?1:0;
+                importData.Loop = state.Loop?(int)FileFbxUnitAnim.elem_Loop.On:0;
                 importData.ImportFile = m_fbxBasePath+"/" + state.AnimationName;
 
                 importData.MakeFile = out_path + "/Clip/"+state.Name;
@@ -248,7 +248,7 @@ namespace DrateFen.Tools.Editor.AnimationEditor
             var importDatas2 = new System.Collections.Generic.List<FileFbxUnitAnimlist.sData>();
             {
                 var importData2 = new FileFbxUnitAnimlist.sData();
-                importData2.Run = 1;
+                importData2.Run = (int)FileFbxUnitAnim.RunFlg.On;
                 importData2.MakeAnimatorFile = out_path + "/Animator/"+Path.GetFileNameWithoutExtension(m_editFileName);
 
                 {

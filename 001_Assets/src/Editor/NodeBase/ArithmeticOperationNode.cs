@@ -9,15 +9,15 @@ namespace DrateFen.Tools.Editor.NodeBase
 	{
 		public ArithmeticOperationType		Operation { get; set; }
 
-		protected int[]	opNumbers = new int[4];
-		protected string[]	opNames = new string[4];
+		protected int[]	opNumbers = new int[(int)ArithmeticOperationType.TypeMax];
+		protected string[]	opNames = new string[(int)ArithmeticOperationType.TypeMax];
 
 		public ArithmeticOperationNode()
 		{
 			Title = "算術演算";
 			Color = NodeColor.Green;
 			Rect = new Rect(Rect.x, Rect.y, 150, 80);
-			for (var	i = 0;i < 4;i++) {
+			for (var	i = 0;i < (int)ArithmeticOperationType.TypeMax;i++) {
 				opNumbers[i] = i;
 			}
 			opNames[0] = "Value ＋＝ Arg1";

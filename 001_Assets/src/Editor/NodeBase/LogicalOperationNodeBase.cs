@@ -18,12 +18,12 @@ namespace DrateFen.Tools.Editor.NodeBase
         /// <summary>
         /// オペレーションプルダウン表示データ数値
         /// </summary>
-        protected int[] opNumbers = new int[9];
+        protected int[] opNumbers = new int[(int)LogicalOperation.TypeMax];
 
         /// <summary>
         /// オペレーションプルダウン表示データ名
         /// </summary>
-        protected string[] opNames = new string[9];
+        protected string[] opNames = new string[(int)LogicalOperation.TypeMax];
 
         /// <summary>
         /// 論理演算ノード基礎クラス
@@ -33,7 +33,7 @@ namespace DrateFen.Tools.Editor.NodeBase
             this.Type = NodeType.Flow;
             this.Color = NodeColor.Green;
             this.Rect = new Rect(Rect.x, Rect.y, Rect.width, 80);
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < (int)LogicalOperation.TypeMax; i++)
             {
                 this.opNumbers[i] = i;
             }

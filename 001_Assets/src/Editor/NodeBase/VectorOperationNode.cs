@@ -31,7 +31,7 @@ namespace DrateFen.Tools.Editor.NodeBase
             Rect = new Rect(Rect.x, Rect.y, Rect.width, Rect.height + 80.0f);
             Axis = Axis.X;
 
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < (int)VectorOperationType.Max; i++)
             {
                 opNumbers[i] = i;
             }
@@ -75,8 +75,8 @@ namespace DrateFen.Tools.Editor.NodeBase
             AddOutputPin(outputpin);
         }
 
-        private int[] opNumbers = new int[12];
-        private string[] opNames = new string[12];
+        private int[] opNumbers = new int[(int)VectorOperationType.Max];
+        private string[] opNames = new string[(int)VectorOperationType.Max];
 
         /// <summary>
         /// GUI
