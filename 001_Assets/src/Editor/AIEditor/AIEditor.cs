@@ -431,9 +431,8 @@ namespace DrateFen.Tools.Editor.AIEditor
             // かかる確率で判定
             List<float> distances = new List<float>(actions.Keys);
             distances.Sort();
-            foreach (float distIndex in distances)
+            foreach (float dist in distances)
             {
-                float dist = (float)distIndex;
                 block.AddLine(System.FormattableString.Invariant($"cmpf({distance}, _f({dist:f}f))"));
                 if (actions[dist].Count == 1 && actions[dist][0].Rate == 100)
                 {

@@ -37,7 +37,7 @@ namespace DrateFen.Tools.Editor.Master
         [MenuItem("DrateFen/MasterEditor/Enemy")]
         public static void Open()
         {
-            EnemyMasterEditor.Instance = (EnemyMasterEditor)EditorWindow.GetWindow<EnemyMasterEditor>(false, "EnemyMaster", true);
+            EnemyMasterEditor.Instance = EditorWindow.GetWindow<EnemyMasterEditor>(false, "EnemyMaster", true);
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace DrateFen.Tools.Editor.Master
         [MenuItem("DrateFen/MasterEditor/Event")]
         public static void Open()
         {
-            EventMasterEditor.Instance = (EventMasterEditor)EditorWindow.GetWindow<EventMasterEditor>(false, "EventMaster", true);
+            EventMasterEditor.Instance = EditorWindow.GetWindow<EventMasterEditor>(false, "EventMaster", true);
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace DrateFen.Tools.Editor.Master
         [MenuItem("DrateFen/MasterEditor/Player")]
         public static void Open()
         {
-            PlayerMasterEditor.Instance = (PlayerMasterEditor)EditorWindow.GetWindow<PlayerMasterEditor>(false, "PlayerMaster", true);
+            PlayerMasterEditor.Instance = EditorWindow.GetWindow<PlayerMasterEditor>(false, "PlayerMaster", true);
         }
 
         /// <summary>

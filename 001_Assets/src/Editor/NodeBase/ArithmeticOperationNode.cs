@@ -32,7 +32,7 @@ namespace DrateFen.Tools.Editor.NodeBase
 
 			// InputPins
 			{
-				var pin = new ConnectInputTriggerPin() as ConnectInputPin;
+				ConnectInputPin pin = new ConnectInputTriggerPin();
 				AddInputPin(pin);
 				pin = new ConnectInputPin();
 				pin.Name = "Arg1";
@@ -41,7 +41,7 @@ namespace DrateFen.Tools.Editor.NodeBase
 
 			// OutputPins
 			{
-				var pin = new ConnectOutputTriggerPin() as ConnectOutputPin;
+				ConnectOutputPin pin = new ConnectOutputTriggerPin();
 				AddOutputPin(pin);
 				pin = new ConnectOutputPin();
 				pin.Name = "Value";

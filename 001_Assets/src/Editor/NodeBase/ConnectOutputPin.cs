@@ -15,17 +15,14 @@ namespace DrateFen.Tools.Editor.NodeBase
 		{
 			base.OnGUI();
 
-			var rect = Rect;
-			if (GUI.Button(new Rect(rect.width-18, Rect.y, 16, 16), ""))
+			if (GUI.Button(new Rect(Rect.width-18, Rect.y, 16, 16), ""))
 			{
 				OnConnect();
 			}
-			rect = Rect;
-			if (GUI.Button(new Rect(rect.width - 38, Rect.y, 20, 16), "-")) {
+			if (GUI.Button(new Rect(Rect.width - 38, Rect.y, 20, 16), "-")) {
 				OnSwitchConnect();
 			}
-			rect = Rect;
-			GUI.Label(new Rect(rect.width - 40 - (Name.Length * 9), Rect.y, Name.Length * 9, 16), Name, "RightLabel");
+			GUI.Label(new Rect(Rect.width - 40 - (Name.Length * 9), Rect.y, Name.Length * 9, 16), Name, "RightLabel");
 		}
 
 		protected virtual void OnSwitchConnect()

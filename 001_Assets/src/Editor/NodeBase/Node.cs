@@ -213,8 +213,7 @@ namespace DrateFen.Tools.Editor.NodeBase
         public virtual void OnGUI()
         {
             // 終了ボタン
-            Rect rect = Rect;
-            Rect closeRect = new Rect(rect.width - 22.0f, 2.0f, 20.0f, 14.0f);
+            Rect closeRect = new Rect(Rect.width - 22.0f, 2.0f, 20.0f, 14.0f);
             if (GUI.Button(closeRect, "x"))
             {
                 Closed = true;
