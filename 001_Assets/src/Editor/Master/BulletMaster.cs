@@ -75,10 +75,10 @@ namespace DrateFen.Tools.Editor.Master
 			}
 
 			// 自動で追加する
-			var ene = new BulletData (max + 1);
-			BulletMaster.Add (ene);
+			var bullet = new BulletData (max + 1);
+			BulletMaster.Add (bullet);
 			foreach (var col in UserColumns) {
-				ene.userData [col] = "";
+				bullet.userData [col] = "";
 			}
 		}
 
@@ -116,16 +116,16 @@ namespace DrateFen.Tools.Editor.Master
 				using (var reader = new StreamReader (stream)) {
 					var text = reader.ReadToEnd ();
 					var dic = Json.Deserialize (text) as Dictionary<string, object>;
-					var enemies = (List<object>)dic ["BulletMaster"];
+					var bullets = (List<object>)dic ["BulletMaster"];
 
-					foreach (Dictionary<string, object> enedic in enemies) {
-						var enemy = new BulletData();
-						enemy.bullet_id = Int32.Parse (enedic ["bullet_id"].ToString ());
-						enemy.unit_id = Int32.Parse (enedic ["unit_id"].ToString ());
-						enemy.life_time = Single.Parse (enedic ["life_time"].ToString ());
-						enemy.speed = Single.Parse (enedic ["speed"].ToString ());
+					foreach (Dictionary<string, object> bulletDic in bullets) {
+						var bullet = new BulletData();
+						bullet.bullet_id = Int32.Parse (bulletDic ["bullet_id"].ToString ());
+						bullet.unit_id = Int32.Parse (bulletDic ["unit_id"].ToString ());
+						bullet.life_time = Single.Parse (bulletDic ["life_time"].ToString ());
+						bullet.speed = Single.Parse (bulletDic ["speed"].ToString ());
 
-						foreach (var x in enedic) {
+						foreach (var x in bulletDic) {
 							if (x.Key == "bullet_id") continue;
 							if (x.Key == "unit_id") continue;
 							if (x.Key == "life_time") continue;
@@ -136,10 +136,10 @@ namespace DrateFen.Tools.Editor.Master
 							if (col == null) {
 								col = AddUserColumn (x.Key);
 							}
-							enemy.userData [col] = x.Value.ToString ();
+							bullet.userData [col] = x.Value.ToString ();
 						}
 						
-						BulletMaster.Add (enemy);
+						BulletMaster.Add (bullet);
 					}
 
 					// update timestamp
@@ -265,22 +265,22 @@ namespace DrateFen.Tools.Editor.Master
 			EditorGUILayout.EndHorizontal ();
 			
 			BulletData delete = null;
-			foreach (var enemy in m_editData.BulletMaster) {
+			foreach (var bullet in m_editData.BulletMaster) {
 				EditorGUILayout.BeginHorizontal ();
 
-				var val = EditorGUILayout.IntField (enemy.bullet_id, GUILayout.Width (80));
-				if (val >= 0) enemy.bullet_id = val;
+				var val = EditorGUILayout.IntField (bullet.bullet_id, GUILayout.Width (80));
+				if (val >= 0) bullet.bullet_id = val;
 
-				enemy.unit_id = EditorGUILayout.IntPopup (enemy.unit_id, m_unitNames, m_unitIds, GUILayout.Width (80));
-				enemy.life_time = EditorGUILayout.FloatField (enemy.life_time, GUILayout.Width (80));
-				enemy.speed = EditorGUILayout.FloatField (enemy.speed);
+				bullet.unit_id = EditorGUILayout.IntPopup (bullet.unit_id, m_unitNames, m_unitIds, GUILayout.Width (80));
+				bullet.life_time = EditorGUILayout.FloatField (bullet.life_time, GUILayout.Width (80));
+				bullet.speed = EditorGUILayout.FloatField (bullet.speed);
 
 				foreach (var col in m_editData.UserColumns) {
-					enemy.userData [col] = EditorGUILayout.TextField(enemy.userData[col], GUILayout.Width(80+32));
+					bullet.userData [col] = EditorGUILayout.TextField(bullet.userData[col], GUILayout.Width(80+32));
 				}
 
 				if (GUILayout.Button ("削除", GUILayout.Width (80))) {
-					delete = enemy;
+					delete = bullet;
 				}
 				EditorGUILayout.EndHorizontal ();
 			}
