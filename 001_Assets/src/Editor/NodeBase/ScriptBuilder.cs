@@ -294,10 +294,10 @@ namespace DrateFen.Tools.Editor.NodeBase
         public void OutputScript()
         {
             string dir = Path.GetDirectoryName(Filename);
-            string test = Path.GetFileNameWithoutExtension(Filename) + "_param.h";
+            string paramFilename = Path.GetFileNameWithoutExtension(Filename) + "_param.h";
 
             // ローカルメモリ定義
-            using (Stream stream = File.Open(dir + "/" + test, FileMode.Create, FileAccess.Write, FileShare.Read))
+            using (Stream stream = File.Open(dir + "/" + paramFilename, FileMode.Create, FileAccess.Write, FileShare.Read))
             using (var writer = new StreamWriter(stream))
             {
                 int localMemory = 0;
@@ -341,7 +341,7 @@ namespace DrateFen.Tools.Editor.NodeBase
                 writer.WriteLine("#include \"mosc_def.h\"");
                 writer.WriteLine("#include \"unit_def.h\"");
                 writer.WriteLine("#include \"mosc_appdef_unit.h\"");
-                writer.WriteLine("#include \"{0}\"", test);
+                writer.WriteLine("#include \"{0}\"", paramFilename);
                 foreach(var item in ScriptReferences)
                 {
                     writer.WriteLine("#include \"{0}_param.h\"", item);

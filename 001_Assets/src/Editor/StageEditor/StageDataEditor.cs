@@ -65,13 +65,13 @@ namespace DrateFen.Tools.Editor.StageEditor {
 				m_editData.StageId = val;
 			}
 			// prefab 入力欄
-			DrwaStagePrefabView();			
+			DrawStagePrefabView();			
 			// コリジョン入力欄
 			DrawCollisionView();
 			// レベルスクリプト 入力欄
 			DrawLevelScriptView();
 			// 出力等の編集用ボタン
-			DrawEditButtouns();
+			DrawEditButtons();
 			GUILayout.Space(20);
 			EditorGUILayout.BeginHorizontal();
 			// ファイルを出力して保存する
@@ -107,7 +107,7 @@ namespace DrateFen.Tools.Editor.StageEditor {
 		/// <summary>
 		/// ステージ用ボタン描画処理.
 		/// </summary>
-		private void DrawEditButtouns() {
+		private void DrawEditButtons() {
 			EditorGUILayout.BeginHorizontal();
 			// プレハブ作成ボタン
 			var stageRoot = GetStageRoot();
@@ -271,7 +271,7 @@ namespace DrateFen.Tools.Editor.StageEditor {
 		/// <summary>
 		/// ステージ用プレハブ描画処理.
 		/// </summary>
-		private void DrwaStagePrefabView() {
+		private void DrawStagePrefabView() {
 			GetStageRoot();
 			EditorGUILayout.BeginHorizontal();
 			EditorGUILayout.TextField("prefab", m_editData.PrefabPath);

@@ -60,7 +60,7 @@ namespace DrateFen.Tools.Editor.StageEditor
 				stage.userData.Remove( col );
 			}
 		}
-		internal void OnDeerialize()
+		internal void OnDeserialize()
 		{
 			foreach( var stage in Stages )
 			{

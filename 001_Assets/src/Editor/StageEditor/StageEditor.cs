@@ -229,7 +229,7 @@ namespace DrateFen.Tools.Editor.StageEditor
                 }
                 else
                 {
-                    m_editData.OnDeerialize();
+                    m_editData.OnDeserialize();
                 }
             }
             else

@@ -51,12 +51,12 @@ namespace MoSample
 
 					while (true)
 					{
-						ServerResult frawme_work_result = serverFramework.Update();
-						if (frawme_work_result == ServerResult.EXIT)
+						ServerResult framework_result = serverFramework.Update();
+						if (framework_result == ServerResult.EXIT)
 						{
 							break;
 						}
-						else if (frawme_work_result == ServerResult.RESET)
+						else if (framework_result == ServerResult.RESET)
 						{
 							//フレームワークの再起動
 							//rebootモードを使うのはサーバ用のScriptクラスを用いて新規Scriptクラスを生成する必要がある場合のみ
