@@ -245,11 +245,11 @@ namespace DrateFen.Tools.Editor.AnimationEditor
                 Directory.CreateDirectory(out_path+"/Animator");
             }
 
-            var importDatas2 = new System.Collections.Generic.List<FileFbxUnitAnimlist.sData>();
+            var animlistDatas = new System.Collections.Generic.List<FileFbxUnitAnimlist.sData>();
             {
-                var importData2 = new FileFbxUnitAnimlist.sData();
-                importData2.Run = (int)FileFbxUnitAnim.RunFlg.On;
-                importData2.MakeAnimatorFile = out_path + "/Animator/"+Path.GetFileNameWithoutExtension(m_editFileName);
+                var animlistData = new FileFbxUnitAnimlist.sData();
+                animlistData.Run = (int)FileFbxUnitAnim.RunFlg.On;
+                animlistData.MakeAnimatorFile = out_path + "/Animator/"+Path.GetFileNameWithoutExtension(m_editFileName);
 
                 {
                     for (int i = 0; i < m_editData.States.Count; i++)
@@ -261,16 +261,16 @@ namespace DrateFen.Tools.Editor.AnimationEditor
                         if (i == 0)
                         {
                             animationInfo.Setting = 1;
-                            importData2.AnimationInfo=new System.Collections.Generic.List<FileFbxUnitAnimlist.sData.sAnimationInfo>();
+                            animlistData.AnimationInfo=new System.Collections.Generic.List<FileFbxUnitAnimlist.sData.sAnimationInfo>();
                         } else {
                             animationInfo.Setting = 0;
                         }
                         animationInfo.File = out_path + "/Clip/" + state.Name;
                         animationInfo.State = state.Name;
-                        importData2.AnimationInfo.Add(animationInfo);
+                        animlistData.AnimationInfo.Add(animationInfo);
                     }
-                    importDatas2.Add(importData2);
-                    ImportFbxUnitAnimlist.ImportFbxAnimlist(ImportFbxUnit.InfoSetMode.Data, importDatas2);
+                    animlistDatas.Add(animlistData);
+                    ImportFbxUnitAnimlist.ImportFbxAnimlist(ImportFbxUnit.InfoSetMode.Data, animlistDatas);
  
                 }
             }

@@ -63,7 +63,7 @@ public class ImportFbxUnitAnim : ImportFbxUnit
     	return ImportFbxUnit.getFileName( file );
     }
     
-    static private string getMaketPath( int no )
+    static private string getMakePath( int no )
     {
     	FileFbxUnitAnim.sData pData = getFbxUnitAnim( no );
     	if ( pData == null ) return "";
@@ -140,7 +140,7 @@ public class ImportFbxUnitAnim : ImportFbxUnit
     		importFrameStart = pData.FrameStart;
     		importFrameEnd = pData.FrameEnd;
     		
-    		makeAnimPath = getMaketPath( i );
+    		makeAnimPath = getMakePath( i );
     		makeAnimName = getMakeFileName( i );
     		importLoopTime =  (pData.Loop == (int)FileFbxUnitAnim.elem_Loop.On) ? true : false ;
    			
